@@ -42,7 +42,7 @@ namespace EnemyBarOnScreen
                     new AcceptableValueRange<float>(3f, 50f)));
 
             // Applies the patches declared on UpdateHudsPatch.
-            new Harmony(Guid).PatchAll(typeof(UpdateHudsPatch));
+            new Harmony(Guid).CreateClassProcessor(typeof(UpdateHudsPatch)).Patch();
         }
     }
 
