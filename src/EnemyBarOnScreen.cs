@@ -82,10 +82,9 @@ namespace EnemyBarOnScreen
             if (!Plugin.Enabled.Value) return;
 
             // Private dictionary of every bar the game keeps.
-            // Bosses, players and mounts are left where they are.
-            var huds = hudsField.GetValue(__instance) as IDictionary;
             // The dictionary is read without generics because the type of its values is private,
             // which is why its fields are read through reflection.
+            var huds = hudsField.GetValue(__instance) as IDictionary;
             if (huds == null) return;
 
             var cam = Utils.GetMainCamera();
@@ -95,6 +94,7 @@ namespace EnemyBarOnScreen
             // limit is 1080 * 0.9 = 972.
             float topLimit = Screen.height * (1f - Plugin.TopMargin.Value / 100f);
 
+            // Bosses, players and mounts are left where they are.
             foreach (var data in huds.Values)
             {
                 var gui = guiField.GetValue(data) as GameObject;
